@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public abstract class IKPTask<T> {
+	public abstract string error { get; }
+	public abstract bool isDown { get; }
+	public abstract T result { get; }
+}
