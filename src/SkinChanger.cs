@@ -17,7 +17,7 @@ public class SkinChanger : MonoBehaviour
     {
         UICamera.MouseOrTouch touch = UICamera.currentTouch;
 
-        if (touch != null && touch.pressed == this)
+        if (touch != null && touch.pressed == gameObject)
         {
             setActive(isHover);
         }

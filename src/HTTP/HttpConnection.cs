@@ -40,13 +40,13 @@ namespace HTTP
 
         /// <summary>
         /// The stream must have been assigned before this runs. It closes the stream first, then
-        /// the client and its socket.
+        /// the socket while the client still holds it, then the client.
         /// </summary>
         public void Dispose()
         {
             stream.Dispose();
-            client.Close();
             client.Client.Close();
+            client.Close();
         }
     }
 }

@@ -17,7 +17,7 @@ namespace UnityEngine
 		internal static bool loading;
 		internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		static HashSet<KeyCode> keysPressed = new HashSet<KeyCode>();
-		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+		static readonly Dictionary<(Type, string, Type), MethodInfo> methods = new Dictionary<(Type, string, Type), MethodInfo>();
 
 		public static bool quitRequested { get; internal set; }
 
@@ -137,15 +137,21 @@ namespace UnityEngine
 			PlayerPrefs.Reload();
 		}
 
-		internal static MethodInfo FindMethod(Type type, string name)
+		/// <summary>The method a message of that name reaches: one taking the value's type, else one taking nothing.</summary>
+		internal static MethodInfo FindMethod(Type type, string name, Type argType = null)
 		{
 			lock (methods)
 			{
-				if (methods.TryGetValue((type, name), out var found)) return found;
-				for (var t = type; t != null && found == null; t = t.BaseType)
-					found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-						.FirstOrDefault(m => m.Name == name && m.GetParameters().Length <= 1);
-				return methods[(type, name)] = found;
+				if (methods.TryGetValue((type, name, argType), out var found)) return found;
+				var candidates = new List<MethodInfo>();
+				for (var t = type; t != null; t = t.BaseType)
+					candidates.AddRange(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+						.Where(m => m.Name == name && m.GetParameters().Length <= 1));
+				found = candidates.FirstOrDefault(m => m.GetParameters().Length == (argType == null ? 0 : 1)
+						&& (argType == null || m.GetParameters()[0].ParameterType.IsAssignableFrom(argType)))
+					?? candidates.FirstOrDefault(m => m.GetParameters().Length == 0)
+					?? (argType == null ? candidates.FirstOrDefault() : null);
+				return methods[(type, name, argType)] = found;
 			}
 		}
 
@@ -159,7 +165,7 @@ namespace UnityEngine
 
 		internal static object Invoke(Component target, string name, params object[] args)
 		{
-			var m = FindMethod(target.GetType(), name);
+			var m = FindMethod(target.GetType(), name, args.Length > 0 ? args[0].GetType() : null);
 			if (m == null) return null;
 			return Call(target, m, m.GetParameters().Length == args.Length ? args : new object[m.GetParameters().Length]);
 		}

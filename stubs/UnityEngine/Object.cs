@@ -10,6 +10,8 @@ namespace UnityEngine
 {
 	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSave = 52, HideAndDontSave = 61 }
 
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
 	public class Object
 	{
 		string _name = string.Empty;
@@ -124,6 +126,7 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
@@ -142,22 +145,22 @@ namespace UnityEngine
 				Collect(child.gameObject, includeInactive, result);
 		}
 
-		public void SendMessage(string methodName) { Send(methodName, null, false); }
-		public void SendMessage(string methodName, object value) { Send(methodName, value, true); }
+		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 
-		void Send(string methodName, object value, bool hasValue)
+		/// <summary>Calls the method of that name on every component, whatever its visibility.</summary>
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!activeInHierarchy) return;
 			bool received = false;
 			foreach (var c in components.ToArray())
 			{
-				var m = Engine.FindMethod(c.GetType(), methodName);
+				var m = Engine.FindMethod(c.GetType(), methodName, value == null ? null : value.GetType());
 				if (m == null) continue;
 				received = true;
-				var args = m.GetParameters().Length == 0 ? new object[0] : new object[] { hasValue ? value : null };
-				Engine.Call(c, m, args);
+				Engine.Call(c, m, m.GetParameters().Length == 0 ? new object[0] : new[] { value });
 			}
-			if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+			if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 	}
 

@@ -310,7 +310,7 @@ namespace Assets.Common.IKP.Scripts
 
 		private int GetErrorCode (Exception error)
 		{
-			string[] split = error.ToString ().Split (new char[] { ' ' });
+			string[] split = error.Message.Split (new char[] { ' ' });
 			int res;
 			if (int.TryParse (split [0], out res)) {
 				return res;

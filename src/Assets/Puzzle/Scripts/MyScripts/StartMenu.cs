@@ -153,6 +153,7 @@ namespace Assets.Puzzle.Scripts.MyScripts
             {
                 var button = Instantiate(levelButtonPrefab) as LevelButton;
                 button.startMenu = this;
+                button.index = i;
                 // Button names are one-based level numbers, while indexes into buttons stay
                 // zero-based.
                 var levelNumber = (i + 1) + string.Empty;
