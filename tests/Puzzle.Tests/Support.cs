@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Threading;
+using Example;
 using UnityEngine;
 using Xunit;
 
@@ -31,6 +34,53 @@ namespace Puzzle.Tests
 			Console.SetOut(console);
 			Engine.Reset();
 			try { Directory.Delete(dataPath, true); } catch (IOException) { }
+		}
+	}
+
+	/// <summary>A scene built by the host's own code and driven with its commands.</summary>
+	public abstract class HostTest : EngineTest
+	{
+		protected Host host = new Host { realTime = false };
+
+		protected void Load(string scene = "puzzle", string platform = null)
+		{
+			Assert.True(host.Load(scene));
+			if (platform != null) Run("platform " + platform);
+		}
+
+		protected void Run(params string[] lines)
+		{
+			foreach (var line in lines) host.Execute(line);
+		}
+
+		protected static GameObject Find(string path) { return Host.Find(path); }
+		protected static T Get<T>(string path) { return Find(path).GetComponent<T>(); }
+		protected static bool Active(string path) { return Find(path) != null; }
+
+		/// <summary>Runs frames, giving the clock time too, until the condition holds (network answers).</summary>
+		protected void Until(Func<bool> condition)
+		{
+			for (int i = 0; i < 300 && !condition(); i++)
+			{
+				Thread.Sleep(20);
+				host.Execute("wait 0.03");
+			}
+			Assert.True(condition());
+		}
+
+		protected int Count(string text)
+		{
+			return output.ToString().Split('\n').Count(line => line.Trim() == text);
+		}
+
+		/// <summary>The host quits, and a new one starts on the same data, as after a restart.</summary>
+		protected void Restart(string scene = "puzzle")
+		{
+			host.Quit();
+			Engine.Reset();
+			Engine.SetDataPath(dataPath);
+			host = new Host { realTime = false };
+			Load(scene);
 		}
 	}
 }
