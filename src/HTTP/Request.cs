@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net.Security;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
@@ -53,7 +54,15 @@ namespace HTTP
         private void Exchange()
         {
             HttpConnection connection = new HttpConnection() { host = uri.Host, port = uri.Port };
-            connection.Connect();
+            try
+            {
+                connection.Connect();
+            }
+            catch (SocketException e)
+            {
+                // Named by the socket's error alone, so that it can be looked up as a text key.
+                throw new HTTPException(e.SocketErrorCode.ToString());
+            }
             Stream stream = connection.client.GetStream();
             if (uri.Scheme == Uri.UriSchemeHttps)
             {

@@ -62,6 +62,7 @@ namespace KidsPortal
 			}
 			catch (SocketException) { }
 			catch (ObjectDisposedException) { }
+			catch (InvalidOperationException) { }
 		}
 
 		void Serve(TcpClient client)

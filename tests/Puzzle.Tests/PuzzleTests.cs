@@ -9,19 +9,7 @@ namespace Puzzle.Tests
 	/// <summary>Jobs P1-P5, P7 and U2 through the host's puzzle scene.</summary>
 	public class PuzzleTests : HostTest
 	{
-		static float Angle(TouchFragment piece) { return Mathf.RoundToInt(piece.transform.localEulerAngles.z) % 360; }
-		static TouchFragment[] Pieces() { return Find("Puzzle").GetComponentsInChildren<TouchFragment>(); }
 		static float Alpha(string level) { return Get<SpriteRenderer>(level).material.color.a; }
-
-		/// <summary>Taps every piece upright, each tap a quarter turn clockwise; returns the taps made.</summary>
-		int Solve()
-		{
-			int taps = 0;
-			foreach (var piece in Pieces())
-				for (int i = (int)Angle(piece) / 90; i > 0; i--, taps++)
-					Run("tap Puzzle/" + piece.name, "wait 1.5");
-			return taps;
-		}
 
 		[Fact]
 		public void GridPagesMoveWithTheArrowsAndASwipe()

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Assets.Puzzle.Scripts.MyScripts;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -53,6 +54,19 @@ namespace Puzzle.Tests
 			foreach (var line in lines) host.Execute(line);
 		}
 
+		protected static float Angle(TouchFragment piece) { return Mathf.RoundToInt(piece.transform.localEulerAngles.z) % 360; }
+		protected static TouchFragment[] Pieces() { return Find("Puzzle").GetComponentsInChildren<TouchFragment>(); }
+
+		/// <summary>Taps every piece upright, each tap a quarter turn clockwise; returns the taps made.</summary>
+		protected int Solve()
+		{
+			int taps = 0;
+			foreach (var piece in Pieces())
+				for (int i = (int)Angle(piece) / 90; i > 0; i--, taps++)
+					Run("tap Puzzle/" + piece.name, "wait 1.5");
+			return taps;
+		}
+
 		protected static GameObject Find(string path) { return Host.Find(path); }
 		protected static T Get<T>(string path) { return Find(path).GetComponent<T>(); }
 		protected static bool Active(string path) { return Find(path) != null; }
@@ -60,7 +74,7 @@ namespace Puzzle.Tests
 		/// <summary>Runs frames, giving the clock time too, until the condition holds (network answers).</summary>
 		protected void Until(Func<bool> condition)
 		{
-			for (int i = 0; i < 300 && !condition(); i++)
+			for (int i = 0; i < 1000 && !condition(); i++)
 			{
 				Thread.Sleep(20);
 				host.Execute("wait 0.03");
@@ -81,6 +95,7 @@ namespace Puzzle.Tests
 			Engine.SetDataPath(dataPath);
 			host = new Host { realTime = false };
 			Load(scene);
+			Run("wait 0.1");
 		}
 	}
 }
