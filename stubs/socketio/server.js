@@ -16,5 +16,5 @@ io.on("connection", (socket) => {
 });
 
 server.listen(port, "127.0.0.1", () => {
-  console.log("socket.io server on http://127.0.0.1:" + port);
+  console.log("socket.io server on http://127.0.0.1:" + server.address().port);
 });
