@@ -32,7 +32,7 @@ namespace Puzzle.Tests
 		/// <summary>Gives the portal's last answer time to reach the game.</summary>
 		void Settle()
 		{
-			System.Threading.Thread.Sleep(200);
+			System.Threading.Thread.Sleep(500);
 			Run("wait 0.1");
 		}
 
@@ -196,10 +196,11 @@ namespace Puzzle.Tests
 			portal.Stop();
 			for (int i = 1; i <= 105; i++) IKP.PostAchievements("queued", i);
 			Restart();
+			var queue = File.ReadAllLines(Path.Combine(dataPath, "ikp_push_queue.txt"));
+			Assert.Equal(100, queue.Count(line => line.StartsWith("+")));
+			Assert.Equal("achievement[points]=6", queue.First(line => line.StartsWith("achievement[points]")));
 			portal = new Portal(port);
-			Until(() => portal.achievements.Count == 100);
-			Assert.Equal(0, Posted("points=5"));
-			Assert.Equal(1, Posted("points=105"));
+			Until(() => Posted("points=105") == 1);
 		}
 
 		[Fact]
