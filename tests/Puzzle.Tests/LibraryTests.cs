@@ -1,5 +1,11 @@
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading;
+using Assets.Common.IKP.Scripts;
 using Assets.Scripts;
 using Assets.ZenraNo;
 using HTTP;
@@ -61,6 +67,80 @@ namespace Puzzle.Tests
 			Assert.Equal("Accept: c\r\nX-Id: 1\r\nX-Id: 2\r\n", Encoding.ASCII.GetString(stream.ToArray()));
 			headers.Pop("Accept");
 			Assert.False(headers.Contains("Accept"));
+		}
+	
+		[Fact]
+		public void MiniJsonExtensionsEncodeAndDecodeOrGiveNull()
+		{
+			var table = "{\"id\": 11, \"name\": \"Sam\", \"born\": \"2019-03-02\", \"kids\": [true, null]}".hashtableFromJson();
+			Assert.Equal(11.0, table["id"]);
+			Assert.Equal("2019-03-02", table["born"]);
+			Assert.Equal(new ArrayList { true, null }, table["kids"]);
+			Assert.Equal(2, "[{}, 1]".arrayListFromJson().Count);
+			Assert.Null("[1, 2]".hashtableFromJson());
+			Assert.Null("{\"a\": 1}".arrayListFromJson());
+			Assert.Null("{\"a\": ".hashtableFromJson());
+			Assert.Null("[1] 2".arrayListFromJson());
+			Assert.Equal("{\"k\":\"v\"}", new Dictionary<string, string> { ["k"] = "v" }.toJson());
+			Assert.Equal("{\"n\":[1,\"x\"]}", new Hashtable { ["n"] = new ArrayList { 1, "x" } }.toJson());
+		}
+
+		/// <summary>Serves one raw answer on a free port and returns the request the game sent.</summary>
+		static string Exchange(string answer, out Request request)
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			string received = null;
+			var server = new Thread(() =>
+			{
+				using (var client = listener.AcceptTcpClient())
+				{
+					var stream = client.GetStream();
+					var buffer = new byte[4096];
+					received = string.Empty;
+					while (!received.EndsWith("\r\n\r\n"))
+						received += Encoding.ASCII.GetString(buffer, 0, stream.Read(buffer, 0, buffer.Length));
+					var bytes = Encoding.ASCII.GetBytes(answer);
+					stream.Write(bytes, 0, bytes.Length);
+				}
+			});
+			server.Start();
+			request = new Request("GET", "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/kids.json?x=1");
+			request.headers.Add("Authorization", "Basic abc");
+			request.Send();
+			for (int i = 0; i < 500 && !request.isDone; i++) Thread.Sleep(10);
+			server.Join();
+			listener.Stop();
+			return received;
+		}
+
+		[Fact]
+		public void RequestReadsEachKindOfBodyAndTurnsErrorStatusesIntoExceptions()
+		{
+			var sent = Exchange("HTTP/1.1 200 OK\r\nContent-Length: 5\r\n\r\nhello", out var request);
+			Assert.StartsWith("GET /kids.json?x=1 HTTP/1.1\r\nHost: 127.0.0.1:", sent);
+			Assert.EndsWith("\r\nAuthorization: Basic abc\r\nContent-Length: 0\r\n\r\n", sent);
+			Assert.Null(request.exception);
+			Assert.Equal("hello", request.response.Text);
+
+			Exchange("HTTP/1.1 200 OK\r\nTransfer-Encoding: chunked\r\n\r\n3\r\nabc\r\n2;x=y\r\nde\r\n0\r\n\r\n", out request);
+			Assert.Equal("abcde", request.response.Text);
+			Exchange("HTTP/1.1 200 OK\r\n\r\nto the end", out request);
+			Assert.Equal("to the end", request.response.Text);
+
+			Exchange("HTTP/1.1 401 Unauthorized\r\nContent-Length: 2\r\n\r\n{}", out request);
+			Assert.IsType<HTTPException>(request.exception);
+			Assert.Equal("401 Unauthorized", request.exception.Message);
+			Exchange("HTTP/1.1 200 OK\r\nContent-Length: 10\r\n\r\nshort", out request);
+			Assert.IsType<HTTPException>(request.exception);
+
+			var port = new TcpListener(IPAddress.Loopback, 0);
+			port.Start();
+			var closed = new Request("GET", "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port + "/");
+			port.Stop();
+			closed.Send();
+			for (int i = 0; i < 500 && !closed.isDone; i++) Thread.Sleep(10);
+			Assert.Equal("ConnectionRefused", closed.exception.Message);
 		}
 	}
 }

@@ -32,6 +32,20 @@ namespace Puzzle.Tests
 		}
 
 		[Fact]
+		public void SceneFitsTheScreenWhenItsSizeChanges()
+		{
+			Load();
+			Run("wait 0.1", "screen 768 768", "wait 0.1");
+			Assert.Equal(Vector3.one * 0.75f, Find("Menu").transform.localScale);
+			Assert.Equal(1f, Find("Frame").transform.localScale.x);
+			Run("screen 2048 768", "wait 0.1");
+			Assert.Equal(Vector3.one, Find("Menu").transform.localScale);
+			Assert.Equal(2f, Find("Frame").transform.localScale.x);
+			Assert.Equal(new Vector3(2, 2, 0), Find("Menu/Background").transform.localScale);
+			Assert.Equal(384f, Get<Camera>("Camera").orthographicSize);
+		}
+
+		[Fact]
 		public void TapsTurnPiecesUntilAllAreUprightAndTheLevelIsWon()
 		{
 			Load();
