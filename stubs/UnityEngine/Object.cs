@@ -32,12 +32,11 @@ namespace UnityEngine
 		}
 
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
-		public override bool Equals(object o) { return o is Object other ? this == other : o == null && !Alive(this); }
+		public override bool Equals(object o) { return o is Object other && this == other; }
 		public override int GetHashCode() { return base.GetHashCode(); }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		public static void Destroy(Object obj) { Engine.DestroyLater(obj); }
-		public static void Destroy(Object obj, float t) { Engine.DestroyLater(obj); }
 		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target) { }
 
@@ -262,7 +261,6 @@ namespace UnityEngine
 			}
 			waitFor = routine.Current;
 			if (waitFor is WaitForSeconds w) resumeAt = Time.time + w.seconds - 0.0001f;
-			else if (waitFor is IEnumerator nested) waitFor = owner.StartCoroutine(nested);
 		}
 	}
 

@@ -73,17 +73,8 @@ namespace UnityEngine
 
 		public static void SetString(string key, string value) { Values[key] = value ?? string.Empty; }
 		public static void SetInt(string key, int value) { Values[key] = value.ToString(); }
-		public static void SetFloat(string key, float value) { Values[key] = value.ToString("R", System.Globalization.CultureInfo.InvariantCulture); }
 		public static string GetString(string key, string def) { return Values.TryGetValue(key, out var v) ? v : def; }
-		public static string GetString(string key) { return GetString(key, string.Empty); }
 		public static int GetInt(string key, int def) { return Values.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : def; }
-		public static float GetFloat(string key, float def)
-		{
-			return Values.TryGetValue(key, out var v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var f) ? f : def;
-		}
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
 
 		public static void Save()
 		{
@@ -205,7 +196,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float orthographicSize = 5;
-		public bool orthographic = true;
 		public Rect rect = new Rect(0, 0, 1, 1);
 
 		public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
@@ -225,7 +215,6 @@ namespace UnityEngine
 	{
 		public AndroidJavaObject(string className, params object[] args) { }
 		public T Call<T>(string methodName, params object[] args) { return default(T); }
-		public void Call(string methodName, params object[] args) { }
 		public T GetStatic<T>(string fieldName) { return default(T); }
 	}
 

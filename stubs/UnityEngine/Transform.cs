@@ -59,8 +59,7 @@ namespace UnityEngine
 			get { return parent_ == null ? localScale_ : Vector3.Scale(parent_.lossyScale, localScale_); }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation_.eulerAngles; } set { localRotation_ = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { get { return localRotation_.eulerAngles; } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 
@@ -75,7 +74,6 @@ namespace UnityEngine
 		}
 
 		public void Rotate(Vector3 axis, float angle) { localRotation_ = localRotation_ * Quaternion.AngleAxis(angle, axis); }
-		public void Rotate(Vector3 eulers) { localRotation_ = localRotation_ * Quaternion.Euler(eulers); }
 
 		/// <summary>Finds a child by name or by a path such as "a/b/c", inactive children included.</summary>
 		public Transform Find(string path)
