@@ -273,7 +273,7 @@ namespace UnityEngine
 				bool engineType = t.Assembly == typeof(Engine).Assembly;
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					bool serialized = engineType || (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized;
+					bool serialized = engineType || (f.IsPublic || f.IsDefined(typeof(SerializeField))) && (f.Attributes & FieldAttributes.NotSerialized) == 0;
 					if (!serialized || typeof(Delegate).IsAssignableFrom(f.FieldType) || f.Name == "children" || f.Name == "parent_") continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));
 				}
