@@ -104,8 +104,6 @@ namespace UnityEngine
 					Invoke(b, method, args);
 		}
 
-		public static void Pause(bool paused) { Broadcast("OnApplicationPause", paused); }
-
 		/// <summary>What Unity does on quit: OnApplicationQuit, then OnDisable and OnDestroy for all, and PlayerPrefs saved.</summary>
 		public static void Shutdown()
 		{

@@ -58,8 +58,7 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			var copy = Engine.Clone(original, position, rotation);
-			return copy;
+			return Engine.Clone(original, position, rotation);
 		}
 	}
 
