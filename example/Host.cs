@@ -12,13 +12,25 @@ namespace Example
 		/// <summary>Whether frames keep pace with the clock, as a player sees them; tests run them at once.</summary>
 		public bool realTime = true;
 		bool started;
+		/// <summary>What the scene does before it wakes, as the editor left it: platform settings and the language.</summary>
+		Action<string> prepare;
+		string language = "en";
+
+		/// <summary>The scene's buttons, object and method: all that `send` reaches, as a button's wiring does.</summary>
+		static readonly string[] Buttons =
+		{
+			"Menu RightPage", "Menu LeftPage", "Menu Exit", "EndMenu NextLevel", "EndMenu RestartLevel", "EndMenu BackToMainMenu",
+			"PayPanel Buy", "PayPanel Close", "MainIKP Show", "MainIKP ShowLogin", "MainIKP Later", "MainIKP Close", "MainIKP Back",
+			"MainIKP Logout", "MainIKP DownloadApp", "MainIKP CreateAccount", "W_Login Login", "W_Wait Cancel", "Children Select",
+			"Planet TryShowInstall", "Planet Hide", "OurAppsSwitch Switch", "OurApps OpenUrl", "Remover Execute",
+		};
 
 		public bool Load(string scene)
 		{
 			Engine.BeginScene();
 			switch (scene)
 			{
-				case "puzzle": Scenes.Puzzle(); return true;
+				case "puzzle": prepare = Scenes.Puzzle(); return true;
 				case "inventory": Scenes.Inventory(); return true;
 				case "socket": Scenes.Socket(); return true;
 			}
@@ -26,11 +38,12 @@ namespace Example
 			return false;
 		}
 
-		/// <summary>The scene wakes at the first command that is not a screen or platform setting.</summary>
+		/// <summary>The scene wakes at the first command that is not a screen, platform or language setting.</summary>
 		void Start()
 		{
 			if (started) return;
 			started = true;
+			if (prepare != null) prepare(language);
 			Engine.EndScene();
 			Frames(FrameTime);
 		}
@@ -48,6 +61,9 @@ namespace Example
 				case "platform":
 					Engine.SetPlatform((RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), words[1], true));
 					return;
+				case "language":
+					language = words[1];
+					return;
 			}
 			Start();
 			switch (words[0])
@@ -57,6 +73,11 @@ namespace Example
 				case "quit": Application.Quit(); return;
 				case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
 				default:
+					if (words[0] == "send" && (words.Length < 3 || !Buttons.Contains(words[1] + " " + words[2])))
+					{
+						Console.WriteLine("unknown command: " + line);
+						return;
+					}
 					var target = words.Length > 1 ? Find(words[1]) : null;
 					if (target == null)
 					{

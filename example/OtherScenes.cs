@@ -11,8 +11,8 @@ namespace Example
 {
 	public static partial class Scenes
 	{
-		/// <summary>The our-apps planet, switch and link, and the language switches of the puzzle scene.</summary>
-		static void OurAppsAndLanguages(StartMenu startMenu, EndGameMenu endMenu, PayPanel payPanel)
+		/// <summary>The our-apps planet, switch and link, and the language switches of the puzzle scene; returns what localizes it.</summary>
+		static Action<string> OurAppsAndLanguages(StartMenu startMenu, EndGameMenu endMenu, PayPanel payPanel)
 		{
 			var planetObject = Image("Planet", null, "planet", 380, 250);
 			var planet = Add<OurAppPlanet>(planetObject);
@@ -66,6 +66,14 @@ namespace Example
 
 			var remover = Add<Remover>(Obj("Remover"));
 			remover.gameObjects = new[] { Image("Promo", null, "promo", 0, 200), Image("Sale", null, "sale", 0, -200) };
+
+			// as the editor runs the localizations before the scene is played; an unknown code leaves the scene as it is
+			return code =>
+			{
+				foreach (var execute in new Action<string>[] { language.Execute, localization.Execute, pay.Execute })
+					try { execute(code); }
+					catch (Exception e) { Console.WriteLine(e.GetType().Name + ": " + e.Message); }
+			};
 		}
 
 		/// <summary>The art of one language: win messages, the planet's texts and the caption.</summary>
@@ -91,7 +99,7 @@ namespace Example
 			var database = Add<InvDatabase>(Obj("Database"));
 			Func<int, string, InvBaseItem.Slot, int, int, InvBaseItem> item = (id, model, slot, min, max) => new InvBaseItem
 			{
-				id = id, slot = slot, minItemLevel = min, maxItemLevel = max,
+				id = id, name = model, slot = slot, minItemLevel = min, maxItemLevel = max,
 				attachment = Engine.MakePrefab(Image(model, null, model.ToLower())),
 			};
 			database.items = new List<InvBaseItem>
@@ -113,12 +121,14 @@ namespace Example
 			var weaponSlot = Add<UIEquipmentSlot>(Image("WeaponSlot", null, "slot", 300, 100));
 			weaponSlot.equipment = equipment;
 			weaponSlot.slot = InvBaseItem.Slot.Weapon;
+			weaponSlot.icon = Widget<UISprite>("Icon", weaponSlot.transform);
 			var storage = Add<UIItemStorage>(Obj("Storage", null, 300, -100));
 			for (int i = 0; i < 2; i++)
 			{
 				var slot = Add<UIStorageSlot>(Image("Slot" + i, storage.transform, "slot", i * 100));
 				slot.storage = storage;
 				slot.slot = i;
+				slot.icon = Widget<UISprite>("Icon", slot.transform);
 			}
 
 			var skin = Obj("SkinButton", null, -300, -300);

@@ -57,10 +57,11 @@ namespace Example
 
 		static AudioClip Clip(string name) { return AudioClip.Create(name, 1, 1, 44100, false); }
 
-		public static void Puzzle()
+		/// <summary>Builds the puzzle scene; returns what the scene is given before it wakes, for the language given.</summary>
+		public static Action<string> Puzzle()
 		{
 			var cameraObject = Obj("Camera");
-			var camera = Add<Camera>(cameraObject);
+			Add<Camera>(cameraObject);
 			var flexibleCamera = Add<FlexibleCamera>(cameraObject);
 
 			var url = Environment.GetEnvironmentVariable("IKP_URL");
@@ -114,7 +115,7 @@ namespace Example
 			frame.baseWidth = 1024;
 			frame.baseHeight = 768;
 			var scaler = Add<FlexibleScaler>(Obj("Scaler"));
-			scaler.mainCamera = camera;
+			scaler.mainCamera = Add<Camera>(Obj("ScalerCamera")); // a view of its own, orthographic size 5
 			scaler.desiredCamera = flexibleCamera;
 
 			var lang = ParentsCorner();
@@ -123,7 +124,15 @@ namespace Example
 			localize.lang = lang;
 			localize.key = "parents";
 
-			OurAppsAndLanguages(startMenu, main.endGameMenu, main.payPanel);
+			var localizeAll = OurAppsAndLanguages(startMenu, main.endGameMenu, main.payPanel);
+			return language =>
+			{
+				// an iPhone build holds the iOS market and its app id
+				bool iPhone = Application.platform == RuntimePlatform.IPhonePlayer;
+				main.payPanel.marketType = iPhone ? AppMarket.MarketType.IOS : AppMarket.MarketType.GooglePlay;
+				main.payPanel.appID = iPhone ? "id200" : "com.example.puzzle.full";
+				localizeAll(language);
+			};
 		}
 
 		static StartMenu Menu(Main main, FlexibleCamera flexibleCamera)
@@ -192,8 +201,6 @@ namespace Example
 		{
 			var panel = Obj("PayPanel", null, 0, 0);
 			var pay = Add<PayPanel>(panel);
-			pay.marketType = AppMarket.MarketType.GooglePlay;
-			pay.appID = "com.example.puzzle.full";
 			Add<PayBackRotation>(Image("Back", panel.transform, "pay_back")).speed = new Vector3(0, 0, -30);
 			pay.messageTextMeshSet = Text("Message", panel.transform, 0, 100);
 			pay.costRoot = Obj("Cost", panel.transform, 0, -50);

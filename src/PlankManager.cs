@@ -222,7 +222,7 @@ public class PlankManager: MonoBehaviour
                 }
             }
         }
-        string hash = stringBuilder.ToString ().GetHashCode ().ToString ();
+        string hash = BitConverter.ToInt32 (System.Security.Cryptography.MD5.Create ().ComputeHash (Encoding.UTF8.GetBytes (stringBuilder.ToString ())), 0).ToString ();
         stringBuilder.Length = 0;
         stringBuilder.Append (hash);
         stringBuilder.Append (".");

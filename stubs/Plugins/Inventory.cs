@@ -9,6 +9,7 @@ public class InvBaseItem
 	public enum Slot { None, Weapon, Shield, Body, Head, Hands, Feet, Trinket }
 
 	public int id;
+	public string name;
 	public Slot slot;
 	public int minItemLevel = 1;
 	public int maxItemLevel = 50;
@@ -21,12 +22,10 @@ public class InvGameItem
 
 	public Quality quality = Quality.Common;
 	public int itemLevel = 1;
-	readonly int mBaseItemID;
 	readonly InvBaseItem mBaseItem;
 
 	public InvGameItem(int id, InvBaseItem baseItem)
 	{
-		mBaseItemID = id;
 		mBaseItem = baseItem;
 	}
 
@@ -84,7 +83,6 @@ public class InvEquipment : MonoBehaviour
 
 public class UIItemStorage : MonoBehaviour
 {
-	public int maxItemCount = 8;
 	readonly Dictionary<int, InvGameItem> mItems = new Dictionary<int, InvGameItem>();
 
 	public InvGameItem GetItem(int slot)
@@ -95,7 +93,6 @@ public class UIItemStorage : MonoBehaviour
 
 	public InvGameItem Replace(int slot, InvGameItem item)
 	{
-		if (slot < 0 || slot >= maxItemCount) return item;
 		InvGameItem previous = GetItem(slot);
 		mItems[slot] = item;
 		return previous;
@@ -107,8 +104,17 @@ public abstract class UIItemSlot : MonoBehaviour
 	/// <summary>The item the cursor holds between two clicks.</summary>
 	static InvGameItem mDraggedItem;
 
+	public UISprite icon;
+
 	protected abstract InvGameItem observedItem { get; }
 	protected abstract InvGameItem Replace(InvGameItem item);
+
+	/// <summary>Each frame the icon shows the observed item, or nothing when the slot is empty.</summary>
+	void Update()
+	{
+		InvGameItem item = observedItem;
+		icon.spriteName = item != null ? item.baseItem.name : null;
+	}
 
 	void OnClick()
 	{

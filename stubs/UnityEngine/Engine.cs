@@ -104,10 +104,9 @@ namespace UnityEngine
 					Invoke(b, method, args);
 		}
 
-		/// <summary>What Unity does on quit: OnApplicationQuit, then OnDisable and OnDestroy for all, and PlayerPrefs saved.</summary>
+		/// <summary>What Unity does on quit: OnDisable and OnDestroy for all, and PlayerPrefs saved.</summary>
 		public static void Shutdown()
 		{
-			Broadcast("OnApplicationQuit");
 			foreach (var go in objects.ToArray())
 				if (go.transform.parent == null) DestroyNow(go);
 			PlayerPrefs.Save();
@@ -147,8 +146,7 @@ namespace UnityEngine
 						.Where(m => m.Name == name && m.GetParameters().Length <= 1));
 				found = candidates.FirstOrDefault(m => m.GetParameters().Length == (argType == null ? 0 : 1)
 						&& (argType == null || m.GetParameters()[0].ParameterType.IsAssignableFrom(argType)))
-					?? candidates.FirstOrDefault(m => m.GetParameters().Length == 0)
-					?? (argType == null ? candidates.FirstOrDefault() : null);
+					?? candidates.FirstOrDefault(m => m.GetParameters().Length == 0);
 				return methods[(type, name, argType)] = found;
 			}
 		}
@@ -263,7 +261,7 @@ namespace UnityEngine
 			return copy;
 		}
 
-		/// <summary>Copies what Unity serializes: public or [SerializeField] fields of scripts, and the engine components' own state.</summary>
+		/// <summary>Copies what Unity serializes: public fields of scripts, and the engine components' own state.</summary>
 		static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
 		{
 			for (var t = from.GetType(); t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -271,7 +269,7 @@ namespace UnityEngine
 				bool engineType = t.Assembly == typeof(Engine).Assembly;
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					bool serialized = engineType || (f.IsPublic || f.IsDefined(typeof(SerializeField))) && (f.Attributes & FieldAttributes.NotSerialized) == 0;
+					bool serialized = engineType || f.IsPublic;
 					if (!serialized || typeof(Delegate).IsAssignableFrom(f.FieldType) || f.Name == "children" || f.Name == "parent_") continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));
 				}
@@ -282,18 +280,6 @@ namespace UnityEngine
 		{
 			if (value is Material m) return new Material(m);
 			if (value is Object o) return o != null && map.TryGetValue(o, out var mapped) ? mapped : value;
-			if (value is Array array)
-			{
-				var copy = (Array)array.Clone();
-				for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map), i);
-				return copy;
-			}
-			if (value is IList list && value.GetType().IsGenericType)
-			{
-				var copy = (IList)Activator.CreateInstance(value.GetType());
-				foreach (var item in list) copy.Add(Remap(item, map));
-				return copy;
-			}
 			return value;
 		}
 	}

@@ -103,7 +103,6 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	public sealed class HideInInspector : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -171,20 +170,17 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material material_ = new Material();
-		public bool enabled = true;
-		public Material material { get { return material_; } set { material_ = value; } }
+		public Material material { get { return material_; } }
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
-		public Color color = Color.white;
 	}
 
 	public class TextMesh : Component
 	{
 		public string text;
-		public Color color = Color.white;
 	}
 
 	public class AudioSource : Behaviour

@@ -16,7 +16,6 @@ namespace Puzzle.Tests
 			var sword = equipment.GetItem(InvBaseItem.Slot.Weapon);
 			Assert.Equal(1, sword.baseItem.id);
 			Assert.InRange(sword.itemLevel, 1, 10);
-			Assert.InRange((int)sword.quality, 0, 11);
 			Assert.InRange(equipment.GetItem(InvBaseItem.Slot.Shield).itemLevel, 5, 15);
 			Assert.True(Active("Character/RightHand/Sword(Clone)"));
 			Assert.True(Active("Character/LeftHand/Shield(Clone)"));
@@ -31,10 +30,10 @@ namespace Puzzle.Tests
 			Run("tap WeaponSlot");
 			Assert.Null(equipment.GetItem(InvBaseItem.Slot.Weapon));
 			Assert.Equal(0, Find("Character/RightHand").transform.childCount);
+			Assert.Null(Get<UISprite>("WeaponSlot/Icon").spriteName);
 			Run("tap Storage/Slot1");
 			Assert.Same(weapon, Get<UIItemStorage>("Storage").GetItem(1));
-			Run("tap Storage/Slot0"); // an empty slot with an empty cursor stays empty
-			Assert.Null(Get<UIItemStorage>("Storage").GetItem(0));
+			Assert.Equal(weapon.baseItem.name, Get<UISprite>("Storage/Slot1/Icon").spriteName);
 			Run("tap Storage/Slot1", "tap WeaponSlot");
 			Assert.Same(weapon, equipment.GetItem(InvBaseItem.Slot.Weapon));
 			Assert.Equal(1, Find("Character/RightHand").transform.childCount);

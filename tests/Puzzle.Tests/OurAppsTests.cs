@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Assets.Integrate.OurApps.Scripts;
 using Assets.Puzzle.Scripts.MyScripts;
 using UnityEngine;
 using Xunit;
@@ -13,24 +12,17 @@ namespace Puzzle.Tests
 		[Fact]
 		public void SwitchSlidesTheContentOutAndBack()
 		{
-			Engine.BeginScene();
-			var go = new GameObject("OurAppsSwitch");
-			var content = new GameObject("content");
-			content.transform.parent = go.transform;
-			go.AddComponent<OurAppsSwitch>().content = content.transform;
-			Engine.EndScene();
-			Assert.Equal(new Vector3(0, 170, 0), content.transform.localPosition);
+			Load();
+			Run("wait 0.1");
+			var content = Find("OurAppsSwitch/Content").transform;
+			Assert.Equal(new Vector3(0, 170, 0), content.localPosition);
 
-			go.SendMessage("Switch");
-			Engine.Step(0.1f);
-			Assert.Equal(new Vector3(0, 0, 0), content.transform.localPosition);
-			go.SendMessage("Switch"); // dropped while moving
-			Engine.Step(0.15f);
-			Assert.Equal(new Vector3(0, -170, 0), content.transform.localPosition);
-			Engine.Step(0.1f);
-			go.SendMessage("Switch");
-			Engine.Step(0.3f);
-			Assert.Equal(new Vector3(0, 170, 0), content.transform.localPosition);
+			Run("send OurAppsSwitch Switch", "send OurAppsSwitch Switch"); // the second is dropped while moving
+			Assert.True(content.localPosition.y < 170 && content.localPosition.y > -170);
+			Run("wait 0.3");
+			Assert.Equal(new Vector3(0, -170, 0), content.localPosition);
+			Run("send OurAppsSwitch Switch", "wait 0.3");
+			Assert.Equal(new Vector3(0, 170, 0), content.localPosition);
 		}
 
 		[Fact]
@@ -38,7 +30,7 @@ namespace Puzzle.Tests
 		{
 			Load("puzzle", "Android");
 			Run("wait 0.1");
-			Assert.Equal("Родителям", Get<TextMesh>("Planet/ToParents").text);
+			Assert.Equal("For parents", Get<TextMesh>("Planet/ToParents").text);
 			Run("press Planet", "wait 0.5");
 			Assert.Equal("3", Get<TextMesh>("Planet/Counter").text);
 			Run("wait 1");
@@ -73,50 +65,46 @@ namespace Puzzle.Tests
 		[Fact]
 		public void InstallOpensThePlatformsStoreOrTheCustomLink()
 		{
-			Assert.Equal("OpenURL: market://details?id=com.example.planet", Install("Android"));
+			Assert.Equal("OpenURL: market://details?id=com.example.planet.en", Install("Android"));
 			Assert.Equal(1, Count("Flurry LogEvent: activation"));
-			Assert.Equal("OpenURL: samsungapps://ProductDetail/com.example.planet.samsung", Install("Android", planet => planet.forSamsung = true));
+			Assert.Equal("OpenURL: samsungapps://ProductDetail/com.example.planet.samsung.en", Install("Android", planet => planet.forSamsung = true));
 			Assert.Equal("OpenURL: https://example.com/planet", Install("LinuxPlayer", planet => planet.customLink = "https://example.com/planet"));
-			Assert.StartsWith("Alert: Внимание | Вы собираетесь", Install("IPhonePlayer"));
+			Assert.StartsWith("Alert: Attention | You are about", Install("IPhonePlayer"));
 			Assert.Equal("no active object Planet", Install("LinuxPlayer"));
 			Assert.False(Active("OurApps"));
 		}
 
 		[Fact]
-		public void LanguageSwitchesEveryLocalizedPart()
+		public void TheSceneStartsInTheLanguageGiven()
 		{
-			Load("puzzle", "Android");
+			Load("puzzle", "Android", "ru");
 			Run("wait 0.1");
-			Assert.Equal("For parents", Get<TextMesh>("Menu/Parents").text);
-			var planet = Get<OurAppPlanet>("Planet");
-			var texts = Get<OurAppsLocalization>("OurAppsLocalization");
-			Run("send OurAppsLocalization Execute en");
-			Assert.Equal("Press and\nhold", planet.strPressMe);
-			Assert.Equal("Attention", planet.alertTitle);
-			Run("send OurAppsLocalization Execute ru");
-			Assert.Equal("Нажмите и\nудерживайте", planet.strPressMe);
-			Assert.Equal("Да", planet.alertOk);
-			Assert.Equal("com.example.planet.ru", planet.androidBundleID);
-			Assert.Equal("install_pressed_ru", texts.btnInstallPress.sprite.name);
-			Assert.Equal("planet_text_ru", texts.mainText.sprite.name);
-
-			var pay = Find("Main").GetComponent<Main>().payPanel;
-			Assert.Equal("Levels 10 to 27 are in the full version.", pay.messageTextMeshSet.text);
-			Run("send LocalizationPay Execute RU");
-			Assert.Equal("Уровни с 10 по 27 доступны в полной версии.", pay.messageTextMeshSet.text);
-
-			Run("send LocalizationLanguage Execute ru");
 			Assert.Equal("caption_ru", Get<SpriteRenderer>("Menu/Caption").sprite.name);
 			var end = Find("Main").GetComponent<Main>().endGameMenu;
 			Assert.Equal(new[] { "win_ru_1", "win_ru_2", "win_ru_3" }, end.winMessages.Select(m => m.GetComponent<SpriteRenderer>().sprite.name));
 			Assert.Equal(3, end.transform.Find("Messages").childCount);
-			Run("send LocalizationLanguage Execute de");
-			Assert.Contains("Language 'de' not found", output.ToString());
-			Assert.Equal("caption_ru", Get<SpriteRenderer>("Menu/Caption").sprite.name);
+			Assert.Equal("Родителям", Get<TextMesh>("Planet/ToParents").text);
+			Assert.Equal("Нажмите и\nудерживайте", Get<TextMesh>("Planet/PressMe").text);
+			var texts = Get<OurAppsLocalization>("OurAppsLocalization");
+			Assert.Equal("install_pressed_ru", texts.btnInstallPress.sprite.name);
+			Assert.Equal("planet_text_ru", texts.mainText.sprite.name);
+			Assert.Equal("Уровни с 10 по 27 доступны в полной версии.", Find("Main").GetComponent<Main>().payPanel.messageTextMeshSet.text);
+			Run("send Planet TryShowInstall");
+			Assert.Equal(1, Count("OpenURL: market://details?id=com.example.planet.ru"));
+			Assert.Equal("For parents", Get<TextMesh>("Menu/Parents").text);
 
 			Run("send Remover Execute");
 			Assert.False(Active("Promo"));
 			Assert.False(Active("Sale"));
+		}
+
+		[Fact]
+		public void AnUnknownLanguageIsReportedAndTheSceneStartsAsItIs()
+		{
+			Load("puzzle", null, "de");
+			Run("wait 0.1");
+			Assert.Contains("Exception: Language 'de' not found", output.ToString());
+			Assert.Equal("caption_en", Get<SpriteRenderer>("Menu/Caption").sprite.name);
 		}
 	}
 }

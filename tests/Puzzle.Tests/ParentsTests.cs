@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Assets.Common.IKP.Scripts;
@@ -73,10 +74,31 @@ namespace Puzzle.Tests
 			Assert.False(Active("MainIKP/W_ChildSelect"));
 			Assert.False(Active("MainIKP/Back"));
 			Assert.Equal(12, IKP.Instance.GetActiveKidId());
+		}
 
-			// the account, the child and the avatars come back after a restart, the portal gone
+		[Fact]
+		public void TheAccountAndTheAvatarsComeBackAfterARestartWithThePortalGone()
+		{
+			// the first run is a process of its own, as the game is after a restart
+			var first = new ProcessStartInfo("dotnet", "Host.dll puzzle")
+			{
+				WorkingDirectory = AppContext.BaseDirectory,
+				RedirectStandardInput = true,
+				RedirectStandardOutput = true,
+			};
+			first.Environment["PUZZLE_DATA"] = dataPath;
+			using (var game = Process.Start(first))
+			{
+				game.StandardInput.Write("send MainIKP Show\nsend MainIKP ShowLogin\ntype Email parent@example.com\ntype Password secret\n" +
+					"send W_Login Login\nwait 2\ntap Children/child12\nsend Children Select\nquit\n");
+				game.StandardInput.Close();
+				game.StandardOutput.ReadToEnd();
+				Assert.True(game.WaitForExit(60000));
+			}
+
 			portal.Stop();
-			Restart();
+			Load();
+			Run("wait 0.1");
 			Assert.True(IKP.Instance.UserIsValid());
 			Assert.Equal("parent@example.com", IKP.Instance.Login);
 			Run("send MainIKP Show");
@@ -230,9 +252,10 @@ namespace Puzzle.Tests
 			mainIkp.LoginAttempt("parent@example.com", "secret");
 			Assert.True(Active("W_NotRegisterAppMarket"));
 
-			Run("platform LinuxPlayer", "send MainIKP DownloadApp");
+			Run("platform LinuxPlayer", "send MainIKP DownloadApp", "send MainIKP Back");
+			Assert.False(Active("W_NotRegisterAppMarket"));
 			mainIkp.LoginAttempt("parent@example.com", "secret");
-			Assert.True(Active("W_NotRegisterAppMarket"));
+			Assert.False(Active("W_NotRegisterAppMarket"));
 			Assert.Equal(1, Count("OpenURL: market://details?id=com.ralrolix.planet"));
 		}
 	}

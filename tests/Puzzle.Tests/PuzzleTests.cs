@@ -1,6 +1,7 @@
 using System.Linq;
 using Assets.Puzzle.Scripts.MyScripts;
 using Assets.ZenraNo;
+using Assets.ZenraNo.UI;
 using UnityEngine;
 using Xunit;
 
@@ -32,17 +33,27 @@ namespace Puzzle.Tests
 		}
 
 		[Fact]
-		public void SceneFitsTheScreenWhenItsSizeChanges()
+		public void SceneFitsTheScreenAtStartAndWhenItsSizeChanges()
 		{
 			Load();
-			Run("wait 0.1", "screen 768 768", "wait 0.1");
+			Run("screen 768 1024", "wait 0.1");
+			Assert.Equal(Vector3.one * 0.5625f, Find("Menu").transform.localScale);
+			Run("screen 768 768", "wait 0.1");
 			Assert.Equal(Vector3.one * 0.75f, Find("Menu").transform.localScale);
 			Assert.Equal(1f, Find("Frame").transform.localScale.x);
+			Assert.Equal(new Vector3(1, 1, 0), Find("Menu/Background").transform.localScale);
+			Get<Stretch>("Menu/Background").byCoord = Stretch.ByCoord.Stretch;
 			Run("screen 2048 768", "wait 0.1");
 			Assert.Equal(Vector3.one, Find("Menu").transform.localScale);
 			Assert.Equal(2f, Find("Frame").transform.localScale.x);
-			Assert.Equal(new Vector3(2, 2, 0), Find("Menu/Background").transform.localScale);
+			Assert.Equal(new Vector3(2, 1, 0), Find("Menu/Background").transform.localScale);
 			Assert.Equal(384f, Get<Camera>("Camera").orthographicSize);
+
+			Run("tap 1");
+			Solve();
+			Assert.Equal(Vector3.one, Find("EndMenu").transform.localScale);
+			Run("screen 768 768", "wait 0.1");
+			Assert.Equal(Vector3.one * 0.75f, Find("EndMenu").transform.localScale);
 		}
 
 		[Fact]
@@ -77,7 +88,7 @@ namespace Puzzle.Tests
 			Load();
 			Run("tap 1");
 			Solve();
-			Assert.Single(new[] { "win1", "win2", "win3" }, name => Active("EndMenu/Messages/" + name));
+			Assert.Single(new[] { "win1", "win2", "win3" }, name => Active("EndMenu/Messages/" + name + "(Clone)"));
 			Assert.Equal(1, Count("Flurry LogEvent: Level 0  [level:finished]"));
 			Assert.Equal(1, Count("Flurry EndTimedEvent: Level 0"));
 
@@ -120,7 +131,9 @@ namespace Puzzle.Tests
 		public void PaidLevelsAreLockedAndDimmedUntilBought()
 		{
 			Load();
-			Run("wait 0.1");
+			Run("send Main SetBought true", "send Main SetPayLock false", "send Menu SelectLevel 20", "wait 0.1");
+			Assert.Equal(3, output.ToString().Split('\n').Count(line => line.StartsWith("unknown command: send")));
+			Assert.False(Active("Puzzle"));
 			Assert.Equal(1f, Alpha("9"));
 			Assert.Equal(0.5f, Alpha("10"));
 			Assert.Equal(0.5f, Alpha("27"));
@@ -138,6 +151,14 @@ namespace Puzzle.Tests
 			Assert.True(Active("Menu"));
 			Assert.True(Active("PayPanel"));
 			Assert.False(Active("Puzzle"));
+		}
+
+		[Fact]
+		public void BuyOnIPhoneOpensTheIOSStore()
+		{
+			Load("puzzle", "IPhonePlayer");
+			Run("tap 10", "send PayPanel Buy");
+			Assert.Equal(1, Count("OpenURL: http://itunes.apple.com/app/id200"));
 		}
 
 		[Fact]

@@ -25,11 +25,6 @@ namespace Puzzle.Tests
 			Console.SetOut(output);
 		}
 
-		protected void Frames(float seconds)
-		{
-			for (float t = 0; t < seconds - 1e-4f; t += 1 / 30f) Engine.Step(1 / 30f);
-		}
-
 		public virtual void Dispose()
 		{
 			Console.SetOut(console);
@@ -43,10 +38,11 @@ namespace Puzzle.Tests
 	{
 		protected Host host = new Host { realTime = false };
 
-		protected void Load(string scene = "puzzle", string platform = null)
+		protected void Load(string scene = "puzzle", string platform = null, string language = null)
 		{
 			Assert.True(host.Load(scene));
 			if (platform != null) Run("platform " + platform);
+			if (language != null) Run("language " + language);
 		}
 
 		protected void Run(params string[] lines)

@@ -20,6 +20,13 @@ public class FlexibleCamera : MonoBehaviour {
 		UpdateSize();
 	}
 
+	/// <summary>
+	/// Announces the size again once every Awake has run, for listeners that woke after the camera.
+	/// </summary>
+	void Start() {
+		UpdateSize();
+	}
+
 	void Update() {
 		if (lastScreenWidth != Screen.width || lastScreenHeight != Screen.height)
 			UpdateSize();
