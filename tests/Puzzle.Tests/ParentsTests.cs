@@ -90,7 +90,7 @@ namespace Puzzle.Tests
 			using (var game = Process.Start(first))
 			{
 				game.StandardInput.Write("send MainIKP Show\nsend MainIKP ShowLogin\ntype Email parent@example.com\ntype Password secret\n" +
-					"send W_Login Login\nwait 2\ntap Children/child12\nsend Children Select\nquit\n");
+					"send W_Login Login\nwait 3\ntap Children/child12\nsend Children Select\nquit\n");
 				game.StandardInput.Close();
 				game.StandardOutput.ReadToEnd();
 				Assert.True(game.WaitForExit(60000));
