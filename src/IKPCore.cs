@@ -16,7 +16,7 @@ public class IKPCore : IKPSender
 	private const string IKP_CHILDREN = "ikp.children";
 
 	#region URLs
-	public string baseUrl = "https://kids-portal.example/";
+	public string baseUrl = "https://kids-portal.example";
 	private const string GET_KIDS = "/kids.json";
 	private const string POST_ACHIEVEMENTS = "/achievements.json";
 	#endregion

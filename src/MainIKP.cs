@@ -241,7 +241,8 @@ public class MainIKP : MonoBehaviour
 	{
 		if (Input.GetKeyDown(KeyCode.Escape))
 		{
-			Back();
+			// On the wait window Escape cancels as its Cancel button does; the request's coroutine pops it.
+			if (W_Wait.activeSelf) Cancel(); else Back();
 		}
 		
 		// Returning true keeps this handler registered until RemoveHandler is called.

@@ -108,6 +108,12 @@ public class PlankManager: MonoBehaviour
         }
     }
 
+    private void OnDisable()
+    {
+        // Deactivation stops the loads, so none of them is waited on any more.
+        requestCache.Clear();
+    }
+
     public void GetAvatar(string url, Action<Texture2D> applyAvatar)
     {
         StartCoroutine(LoadAvatarCoroutine(url, applyAvatar));
@@ -123,9 +129,14 @@ public class PlankManager: MonoBehaviour
             {
                 load = StartCoroutine (LoadTextureCoroutine (fullUrl));
                 requestCache.Add (fullUrl, load);
+                yield return load;
             }
-           
-            yield return load;
+            else
+            {
+                // Only one coroutine may wait on another, so later callers wait for the first to finish.
+                while (requestCache.ContainsKey (fullUrl))
+                    yield return null;
+            }
         }
 
         Texture2D texture;

@@ -224,6 +224,7 @@ namespace UnityEngine
 		internal bool done;
 		internal object waitFor;
 		internal float resumeAt;
+		Coroutine waiter;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
@@ -255,6 +256,12 @@ namespace UnityEngine
 			}
 			waitFor = routine.Current;
 			if (waitFor is WaitForSeconds w) resumeAt = Time.time + w.seconds - 0.0001f;
+			if (waitFor is Coroutine c && !c.done)
+			{
+				// As in Unity, one coroutine at most waits on another; a second waiter is never resumed.
+				if (c.waiter == null || c.waiter.done) c.waiter = this;
+				else { Debug.LogError("Another coroutine is already waiting for this coroutine!"); done = true; }
+			}
 		}
 	}
 

@@ -67,6 +67,11 @@ namespace Puzzle.Tests
 			Until(() => Get<UITexture>("Children/child12/Avatar").mainTexture != null);
 			Assert.Equal(64, Get<UITexture>("Children/child12/Avatar").mainTexture.width);
 			Assert.True(Active("Children/Border(Clone)"));
+			// two children with one avatar address both get it
+			Texture2D shared1 = null, shared2 = null;
+			Get<PlankManager>("Children").GetAvatar("/avatars/shared.png", t => shared1 = t);
+			Get<PlankManager>("Children").GetAvatar("/avatars/shared.png", t => shared2 = t);
+			Until(() => shared1 != null && shared2 != null);
 
 			Run("tap Children/child12");
 			Assert.Equal("plank", Get<UISprite>("Children/child11").spriteName);
@@ -123,6 +128,13 @@ namespace Puzzle.Tests
 			Run("wait 0.5");
 			System.Threading.Thread.Sleep(300);
 			Run("wait 0.5");
+			Assert.False(Active("W_ChildSelect"));
+			// Escape on the wait window cancels as well, and leaves the login window open
+			Run("send W_Login Login", "key Escape");
+			Run("wait 0.5");
+			System.Threading.Thread.Sleep(300);
+			Run("wait 0.5");
+			Assert.True(Active("W_Login"));
 			Assert.False(Active("W_ChildSelect"));
 
 			portal.Stop();
@@ -235,6 +247,11 @@ namespace Puzzle.Tests
 			Run("key Q");
 			Until(() => Posted("event_name=ping game_id=7 kid_id=1 points=1") == 1);
 			Assert.Contains("POST url: http://127.0.0.1:" + port + "/achievements.json", output.ToString());
+			// outside debug the key is only a key
+			Get<IKPWrapper>("IKP").debug = false;
+			Run("key Q");
+			Settle();
+			Assert.Single(portal.achievements);
 		}
 
 		[Fact]

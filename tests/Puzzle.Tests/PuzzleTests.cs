@@ -230,6 +230,14 @@ namespace Puzzle.Tests
 			Run("wait 0.1");
 			Assert.True(first.gameObject);
 			Assert.False(second);
+			// a unique whose holder is gone is taken by the next one
+			Object.Destroy(first.gameObject);
+			Run("wait 0.1");
+			var third = Object.Instantiate(go) as GameObject;
+			var fourth = Object.Instantiate(go) as GameObject;
+			Run("wait 0.1");
+			Assert.True(third);
+			Assert.False(fourth);
 		}
 	}
 }

@@ -11,13 +11,12 @@ namespace Assets.ZenraNo {
 
         private void Awake() {
             GameObject prefab;
-            // A stale entry whose object was destroyed fails the truth test, but the key stays, so
-            // the Add below would throw on a duplicate key.
+            // A stale entry whose object was destroyed fails the truth test and is replaced below.
             if (uniques.TryGetValue(uniqueName, out prefab) && prefab) {
                 Destroy(gameObject);
                 return;
             }
-            uniques.Add(uniqueName, gameObject);
+            uniques[uniqueName] = gameObject;
             DontDestroyOnLoad(gameObject);
         }
     }

@@ -288,12 +288,13 @@ namespace Assets.Common.IKP.Scripts
 					yield return null;
 				}
 
+				// A full queue may have trimmed this post already; then the head is another, unsent one.
 				if (request.exception == null) {
-					postQueue.Dequeue();
+					if (postQueue.Peek () == postData) postQueue.Dequeue();
 				} else {
 					int errCode = GetErrorCode (request.exception);
 					if (errCode == 401) {
-						postQueue.Dequeue ();
+						if (postQueue.Peek () == postData) postQueue.Dequeue ();
 						if (debug) {
 							Debug.Log ("drop. Error = " + request.exception);
 						}

@@ -35,7 +35,7 @@ namespace Assets.Common.IKP.Scripts
 		}
 
 		public void Update() {
-			if (Input.GetKeyDown(KeyCode.Q) || Input.touchCount == 2) {
+			if (debug && (Input.GetKeyDown(KeyCode.Q) || Input.touchCount == 2)) {
 				Assets.Common.IKP.Scripts.IKP.Instance.SetActiveKidId(1);
 				Assets.Common.IKP.Scripts.IKP.PostAchievements("ping", 1);
 			} 

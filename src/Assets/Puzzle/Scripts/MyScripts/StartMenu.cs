@@ -167,7 +167,7 @@ namespace Assets.Puzzle.Scripts.MyScripts
                 t.parent = page;
                 t.localScale = levelButtonPrefab.transform.localScale;
                 var x = (localButtonIndex % LINE_WIDTH) * (DISTANCE_BETWEEN_BUTTONS_X) - DISTANCE_BETWEEN_BUTTONS_X;
-                var y = DISTANCE_BETWEEN_BUTTONS_X - (localButtonIndex / LINE_WIDTH) * DISTANCE_BETWEEN_BUTTONS_X;
+                var y = DISTANCE_BETWEEN_BUTTONS_Y - (localButtonIndex / LINE_WIDTH) * DISTANCE_BETWEEN_BUTTONS_Y;
                 t.localPosition = new Vector3(x, y);
 
                 buttons[i] = button;
