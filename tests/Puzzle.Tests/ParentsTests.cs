@@ -131,9 +131,7 @@ namespace Puzzle.Tests
 			Assert.False(Active("W_ChildSelect"));
 			// Escape on the wait window cancels as well, and leaves the login window open
 			Run("send W_Login Login", "key Escape");
-			Run("wait 0.5");
-			System.Threading.Thread.Sleep(300);
-			Run("wait 0.5");
+			Settle();
 			Assert.True(Active("W_Login"));
 			Assert.False(Active("W_ChildSelect"));
 
