@@ -5,9 +5,9 @@ public class IKPMutableTask<T> : IKPTask<T>
 		_error = error;
 	}
 
-	public void SetIsDown (bool isDown)
+	public void SetIsDone (bool isDone)
 	{
-		_isDown = isDown;
+		_isDone = isDone;
 	}
 
 	public void SetResult (T result)
@@ -21,9 +21,9 @@ public class IKPMutableTask<T> : IKPTask<T>
 		}
 	}
 
-	public override bool isDown {
+	public override bool isDone {
 		get {
-			return _isDown;
+			return _isDone;
 		}
 	}
 
@@ -33,7 +33,7 @@ public class IKPMutableTask<T> : IKPTask<T>
 		}
 	}
 
-	private bool _isDown;
+	private bool _isDone;
 	private string _error;
 	private T _result;
 }

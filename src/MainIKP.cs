@@ -357,7 +357,7 @@ public class MainIKP : MonoBehaviour
 		activeLoginWindow.SetMessage(string.Empty);
 		ShowWaitWindow();
 
-		while (!ikpTask.isDown)
+		while (!ikpTask.isDone)
 		{
 			if (currentTaskVersion != taskVersion) break;
 			yield return null;

@@ -68,7 +68,7 @@ namespace Assets.Common.IKP.Scripts
 				ikpMutableTask.SetError (request.exception.Message);
 			}
 
-			ikpMutableTask.SetIsDown (true);
+			ikpMutableTask.SetIsDone (true);
 
 			if (callback != null) {
 				callback (request, ikpMutableTask);

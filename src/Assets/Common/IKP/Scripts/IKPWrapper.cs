@@ -19,7 +19,7 @@ namespace Assets.Common.IKP.Scripts
 			var ikpCore = IKP.Instance;
 			ikpCore.SetLoginPassword (login, password);
 			var task = ikpCore.RequestChildren ();
-			while (!task.isDown) {
+			while (!task.isDone) {
 				yield return null;
 			}
 			if (task.error != null) {
