@@ -165,13 +165,13 @@ public class IKPCore : IKPSender
 	private string EncodeToString (ChildInfo child)
 	{
 		StringBuilder sb = new StringBuilder ();
-		string l = "\\n";
-		sb.Append (child.id).Append (l);
-		sb.Append (child.userId).Append (l);
-		sb.Append (child.firstName).Append (l);
-		sb.Append (child.lastName).Append (l);
-		sb.Append ((int)child.sex).Append (l);
-		sb.Append (child.bornDate.Ticks).Append (l);
+		string separator = "\\n";
+		sb.Append (child.id).Append (separator);
+		sb.Append (child.userId).Append (separator);
+		sb.Append (child.firstName).Append (separator);
+		sb.Append (child.lastName).Append (separator);
+		sb.Append ((int)child.sex).Append (separator);
+		sb.Append (child.bornDate.Ticks).Append (separator);
 		sb.Append (child.avatarUrl);
 		return sb.ToString ();
 	}
@@ -304,9 +304,9 @@ public class IKPCore : IKPSender
 				continue;
 			}
 
-			var kidsInfo1 = ParseKidInfo (dictionary);
-			if (kidsInfo1 != null) {
-				kidsInfo.Add (kidsInfo1);
+			var kidInfo = ParseKidInfo (dictionary);
+			if (kidInfo != null) {
+				kidsInfo.Add (kidInfo);
 			}
 		}
 		return kidsInfo.ToArray ();

@@ -51,9 +51,9 @@ public class PlankLogic : MonoBehaviour {
 			var timeSpan = DateTime.Now - child.bornDate;
 			var t0 = new DateTime (1, 1, 1);
 
-			var ageYers = (t0 + timeSpan).Year - 1;
+			var ageYears = (t0 + timeSpan).Year - 1;
 
-			age = ageYers.ToString ();
+			age = ageYears.ToString ();
 		}
 
 		lblAge.text = age;

@@ -30,7 +30,7 @@ public class PlankManager: MonoBehaviour
 
     public void Clear()
     {
-        for (int childIndex = transform.childCount, i = 0; i < childIndex; i++)
+        for (int childCount = transform.childCount, i = 0; i < childCount; i++)
         {
             Transform t = transform.GetChild(0);
             t.parent = null;
@@ -197,9 +197,9 @@ public class PlankManager: MonoBehaviour
         }
     }
 
-    private byte[] GetBytesFromCache(string fineName)
+    private byte[] GetBytesFromCache(string fileName)
     {
-        string path = Application.temporaryCachePath + "/" + fineName;
+        string path = Application.temporaryCachePath + "/" + fileName;
         if (File.Exists(path))
         {
             try

@@ -9,7 +9,7 @@ public class Swipe :MonoBehaviour
 	public FlexibleCamera flexibleCamera;
 	public GameObject target;
     /// <summary>
-    /// Drag треshold screen scale unit
+    /// Drag threshold in screen scale units
     /// </summary>
 	public float dragTreshold = 50f;
 	Vector2 dragDelta;

@@ -1,7 +1,7 @@
 namespace Assets.Scripts
 {
 	/// <summary>
-	/// Simple interfafe for function of interpolation. Define function which map from [0,1] -> [0,1]
+	/// Simple interface for function of interpolation. Define function which map from [0,1] -> [0,1]
 	/// </summary>
 	public interface Interpolation 
 	{

@@ -23,11 +23,11 @@ namespace Assets.Integrate.OurApps.Scripts
 
 		private void Awake()
 		{
-			RuntimePlatform platf = Application.platform;
+			RuntimePlatform platform = Application.platform;
 			// There is no break, so when several entries list the platform, the last one wins.
 			foreach (UrlApp urlApp in platforms)
 			{
-				if (urlApp.platforms.Contains(platf))
+				if (urlApp.platforms.Contains(platform))
 				{
 					url = urlApp.url;
 				}

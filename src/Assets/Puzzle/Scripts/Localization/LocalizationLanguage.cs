@@ -122,15 +122,15 @@ namespace Assets.Puzzle.Scripts.Localization
                 for (int i = 0; i < parent.childCount; i++)
                 {
                     var child = parent.GetChild(i);
-                    var localizoedChild = _ourAppsPlanetPrefab.FindChild(child.name);
-                    if (localizoedChild == null || child == null)
+                    var localizedChild = _ourAppsPlanetPrefab.FindChild(child.name);
+                    if (localizedChild == null || child == null)
                     {
                         continue;
                     }
-                    child.localPosition = localizoedChild.localPosition;
+                    child.localPosition = localizedChild.localPosition;
 
                     var renderChild = child.GetComponent<SpriteRenderer>();
-                    var renderLocalized = localizoedChild.GetComponent<SpriteRenderer>();
+                    var renderLocalized = localizedChild.GetComponent<SpriteRenderer>();
                     if (renderLocalized == null || renderChild == null)
                     {
                         continue;
@@ -182,9 +182,9 @@ namespace Assets.Puzzle.Scripts.Localization
 
             }
             // The EndGameMenu is expected on the parent of _messages.
-            var endGameMenu = _messages.parent;
-            var winMessageObjects = endGameMenu.GetComponent<EndGameMenu>();
-            winMessageObjects.winMessages = result;
+            var endGameMenuObject = _messages.parent;
+            var endGameMenu = endGameMenuObject.GetComponent<EndGameMenu>();
+            endGameMenu.winMessages = result;
         }
     }
 }

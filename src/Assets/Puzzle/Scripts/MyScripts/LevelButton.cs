@@ -39,11 +39,11 @@ namespace Assets.Puzzle.Scripts.MyScripts
 
             float alpha = locked ? 0.5f : 1.0f;
             var renderers = GetComponentsInChildren<Renderer>();
-            foreach (var renderer1 in renderers)
+            foreach (var childRenderer in renderers)
             {
-                var color = renderer1.material.color;
+                var color = childRenderer.material.color;
                 color.a = alpha;
-                renderer1.material.color = color;
+                childRenderer.material.color = color;
             }
         }
 

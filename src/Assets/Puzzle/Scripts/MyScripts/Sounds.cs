@@ -4,7 +4,7 @@ namespace Assets.Puzzle.Scripts.MyScripts
 {
     public class Sounds : MonoBehaviour
     {
-        private AudioSource _audioSourse;
+        private AudioSource _audioSource;
 
         public AudioClip selection;
         public AudioClip done;
@@ -26,7 +26,7 @@ namespace Assets.Puzzle.Scripts.MyScripts
         /// </summary>
         void Start()
         {
-            _audioSourse = GetComponent<AudioSource>();
+            _audioSource = GetComponent<AudioSource>();
         }
 
         void Update()
@@ -38,30 +38,30 @@ namespace Assets.Puzzle.Scripts.MyScripts
         /// Each call replaces the clip on the single AudioSource, so a new sound cuts off any sound
         /// still playing.
         /// </summary>
-        public void PlaySound(SoundEnam enam)
+        public void PlaySound(SoundEnam sound)
         {
-            switch (enam)
+            switch (sound)
             {
                 case SoundEnam.selection_:
-                    _audioSourse.clip = selection;
+                    _audioSource.clip = selection;
                     break;
                 case SoundEnam.done_:
-                    _audioSourse.clip = done;
+                    _audioSource.clip = done;
                     break;
                 case SoundEnam.quite_:
-                    _audioSourse.clip = quite;
+                    _audioSource.clip = quite;
                     break;
                 case SoundEnam.rotate_:
-                    _audioSourse.clip = rotate;
+                    _audioSource.clip = rotate;
                     break;
                 case SoundEnam.tap_:
-                    _audioSourse.clip = tap;
+                    _audioSource.clip = tap;
                     break;
                 default:
                     break;
             }
 
-            _audioSourse.Play();
+            _audioSource.Play();
         }
     }
 }

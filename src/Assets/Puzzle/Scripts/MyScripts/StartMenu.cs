@@ -243,8 +243,8 @@ namespace Assets.Puzzle.Scripts.MyScripts
             animationIsActive = true;
             // smoothly swipe to the target position
             Vector3 startPosition = pageRoot.localPosition;
-            Vector3 fihishPosition = pageRootPosition;
-            var delta = fihishPosition - startPosition;
+            Vector3 finishPosition = pageRootPosition;
+            var delta = finishPosition - startPosition;
 
             float timeLeft = 0f;
             // Moves linearly over half a second whatever the frame rate.

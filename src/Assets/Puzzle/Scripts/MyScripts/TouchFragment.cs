@@ -89,9 +89,9 @@ namespace Assets.Puzzle.Scripts.MyScripts
 
         System.Collections.IEnumerator RotationFunc()
         {
-            Vector3 startPos = transform.rotation.eulerAngles;
+            Vector3 startAngles = transform.rotation.eulerAngles;
             // The target is exactly 90 degrees clockwise from the current angle.
-            Quaternion endPos = Quaternion.Euler(new Vector3(startPos.x, startPos.y, startPos.z - 90));
+            Quaternion endRotation = Quaternion.Euler(new Vector3(startAngles.x, startAngles.y, startAngles.z - 90));
             float old = 100;
             while (true)
             {
@@ -99,15 +99,15 @@ namespace Assets.Puzzle.Scripts.MyScripts
                 transform.Rotate(new Vector3(0, 0, -1), Time.deltaTime * 200);
                 // Turns at 200 degrees per second and stops once the distance to the target stops
                 // shrinking, i.e. it has just passed it.
-                if (old <= Quaternion.Angle(transform.rotation, endPos))
+                if (old <= Quaternion.Angle(transform.rotation, endRotation))
                 {
                     break;
                 }
-                old = Quaternion.Angle(transform.rotation, endPos);
+                old = Quaternion.Angle(transform.rotation, endRotation);
                 yield return null;
             }
             // Snaps to the exact target so small overshoots do not accumulate over repeated turns.
-            transform.localRotation = endPos;
+            transform.localRotation = endRotation;
 
             StartCoroutine(UnZoom());
 
