@@ -269,8 +269,7 @@ public class IKPCore : IKPSender
 			return null;
 		}
 
-		string error = dictionary ["error"] as string;
-		return error;
+		return dictionary ["error"] as string;
 	}
 
 	#region Parsers GetKids

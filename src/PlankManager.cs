@@ -121,7 +121,7 @@ public class PlankManager: MonoBehaviour
 
     private IEnumerator LoadAvatarCoroutine(string url, Action<Texture2D> applyAvatar)
     {
-        string fullUrl = Assets.Common.IKP.Scripts.IKP.Instance.GetFullUrl(url);
+        string fullUrl = IKP.Instance.GetFullUrl(url);
         if (!textureCache.ContainsKey(fullUrl))
         {
             Coroutine load;
@@ -176,8 +176,7 @@ public class PlankManager: MonoBehaviour
         {
             var tex = new Texture2D(1, 1);
             tex.name = Path.GetFileNameWithoutExtension(url);
-			bool loadImage = tex.LoadImage (bytes);
-            if (loadImage)
+            if (tex.LoadImage (bytes))
             {
                 textureCache.Add(url, tex);
             }
@@ -204,8 +203,7 @@ public class PlankManager: MonoBehaviour
         {
             try
             {
-                byte[] bytes = File.ReadAllBytes(path);
-                return bytes;
+                return File.ReadAllBytes(path);
             }
             catch (Exception e)
             {

@@ -9,7 +9,7 @@ namespace Assets.ZenraNo {
         }
 
         float GetCurrentRatio() {
-            return (float)Screen.width / (float)Screen.height;
+            return (float)Screen.width / Screen.height;
         }
 
         private void DoScale() {

@@ -18,8 +18,7 @@ public class FlexibleScaler : MonoBehaviour {
 	}
 	
 	void Handle() {
-		var ortho = mainCamera.orthographicSize;
-		_orthographicSize = ortho;
+		_orthographicSize = mainCamera.orthographicSize;
 		
 		var desiredWidth = desiredCamera.width;
 		var desiredHeight = desiredCamera.height;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Common.IKP.Scripts;
 
 namespace Assets.Common.IKP.Scripts 
 {

@@ -36,8 +36,8 @@ namespace Assets.Common.IKP.Scripts
 
 		public void Update() {
 			if (debug && (Input.GetKeyDown(KeyCode.Q) || Input.touchCount == 2)) {
-				Assets.Common.IKP.Scripts.IKP.Instance.SetActiveKidId(1);
-				Assets.Common.IKP.Scripts.IKP.PostAchievements("ping", 1);
+				IKP.Instance.SetActiveKidId(1);
+				IKP.PostAchievements("ping", 1);
 			} 
 		}
 	}

@@ -72,8 +72,7 @@ namespace Assets.Integrate.OurApps.Scripts
 
 			// The move starts from wherever the content is now, not from a fixed end point.
 			Vector3 moveFrom = t.localPosition;
-			Vector3 moveTo = to;
-			Vector3 diffMove = moveTo - moveFrom;
+			Vector3 diffMove = to - moveFrom;
 
 			// This is a linear move over 0.2 s. Clamping makes the last frame land exactly on the
 			// target: steps of 0.15 give 0.15, then 0.2 (scale 1).

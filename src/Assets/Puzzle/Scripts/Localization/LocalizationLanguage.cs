@@ -63,11 +63,11 @@ namespace Assets.Puzzle.Scripts.Localization
 
             if (_messages == null)
             {
-                throw new Exception(string.Format("---_messages not found---"));
+                throw new Exception("---_messages not found---");
             }
             if (_caption == null)
             {
-                throw new Exception(string.Format("---_caption not found---"));
+                throw new Exception("---_caption not found---");
             }
             if (localization != null)
             {
@@ -79,14 +79,14 @@ namespace Assets.Puzzle.Scripts.Localization
             }
             else
             {
-                throw new Exception(string.Format("---localization not found---"));
+                throw new Exception("---localization not found---");
             }
 
             try
             {
                 if (_ourAppsPlanetPrefab == null)
                 {
-                    throw new Exception(string.Format("---_ourAppsPlanetPrefab not found---"));
+                    throw new Exception("---_ourAppsPlanetPrefab not found---");
                 }
                 // The caption is swapped before the messages; if it throws, the messages stay as
                 // they were.
@@ -99,7 +99,7 @@ namespace Assets.Puzzle.Scripts.Localization
 
                 if (pressMe == null || toParents == null || ourAppsScript == null)
                 {
-                    throw new Exception(string.Format("--pressMe, toParents or ourAppsScript prefab is null--"));
+                    throw new Exception("--pressMe, toParents or ourAppsScript prefab is null--");
                 }
 
             }
@@ -141,7 +141,7 @@ namespace Assets.Puzzle.Scripts.Localization
             }
             catch (Exception)
             {
-                Debug.Log(string.Format("--Some Errors occured in ChangeObject method--"));
+                Debug.Log("--Some Errors occured in ChangeObject method--");
             }
         }
 
@@ -149,7 +149,7 @@ namespace Assets.Puzzle.Scripts.Localization
         {
             if (_caption == null || _captionPrefab == null)
             {
-                throw new Exception(string.Format("--_caption or _captionPrefab is null--"));
+                throw new Exception("--_caption or _captionPrefab is null--");
             }
             var displayer = _caption.GetComponent<SpriteRenderer>();
             var localizedProperties = _captionPrefab.GetComponent<SpriteRenderer>();
@@ -159,7 +159,7 @@ namespace Assets.Puzzle.Scripts.Localization
         {
             if (_messages == null || _messagePrefab == null)
             {
-                throw new Exception(string.Format("--_messages or _messagePrefab is null--"));
+                throw new Exception("--_messages or _messagePrefab is null--");
             }
 
             // Removes the old messages immediately so childCount reaches zero and the loop ends,

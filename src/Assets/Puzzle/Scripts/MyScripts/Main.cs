@@ -144,7 +144,7 @@ namespace Assets.Puzzle.Scripts.MyScripts
             ShowGame();
             // Image scale follows the screen aspect, capped at 0.8; at 1080 by 1920 it is
             // 1920/1080*1.07, about 1.9, so 0.8 applies.
-            var s = Mathf.Min(0.8f, (float)Screen.height / (float)Screen.width * 1.07f);
+            var s = Mathf.Min(0.8f, (float)Screen.height / Screen.width * 1.07f);
             createScene.CreateImage(textures[currentLevel], s, rows, columns);
             FlurryAnalytics.Instance().LogEvent(string.Format("Level {0} ", currentLevel), new string[] { "level:start" }, false);
             FlurryAnalytics.Instance().LogTimedEvent(string.Format("Level {0} ", currentLevel));
