@@ -202,14 +202,12 @@ public class MainIKP : MonoBehaviour
 			}
 		}
 		
+		// The handler and back object are added only for the first window, matching their
+		// removal when the stack empties.
+		if (stack.Count == 1)
 		{
-			// The handler and back object are added only for the first window, matching their
-			// removal when the stack empties.
-			if (stack.Count == 1)
-			{
-				BEvents.AddHandler(this, UpdateHandle, true);
-				back.SetActive(true);
-			}
+			BEvents.AddHandler(this, UpdateHandle, true);
+			back.SetActive(true);
 		}
 	}
 

@@ -34,7 +34,7 @@ namespace Assets.Scripts
         {
             a--;
             // Overshoots past 1 before settling: with scale 1 at a=0.8, a becomes -0.2 and the
-            // result is 0.04*0.8+1 = 1.032.
+            // result is 0.04*0.6+1 = 1.024.
             return a * a * ((scale + 1) * a + scale) + 1;
         }
         #endregion
