@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Puzzle.Tests
 {
-	/// <summary>Job N1: the inventory examples in the host's inventory scene.</summary>
+	/// <summary>The inventory examples in the host's inventory scene.</summary>
 	public class InventoryTests : HostTest
 	{
 		[Fact]

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Puzzle.Tests
 {
-	/// <summary>Job X1: the library calls.</summary>
+	/// <summary>The library calls.</summary>
 	public class LibraryTests
 	{
 		[Fact]

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Puzzle.Tests
 {
-	/// <summary>Job P5: the store page of the markets the host's pay panel does not use.</summary>
+	/// <summary>The store page of the markets the host's pay panel does not use.</summary>
 	public class MarketTests : EngineTest
 	{
 		[Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Puzzle.Tests
 {
-	/// <summary>Jobs O1, O2 and L1: the our-apps planet, switch and link, and the language switches.</summary>
+	/// <summary>The our-apps planet, switch and link, and the language switches.</summary>
 	public class OurAppsTests : HostTest
 	{
 		[Fact]

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Puzzle.Tests
 {
-	/// <summary>Jobs P6 and K1-K6: the parents' corner against the kids' portal stand-in.</summary>
+	/// <summary>The parents' corner against the kids' portal stand-in.</summary>
 	public class ParentsTests : HostTest
 	{
 		Portal portal = new Portal(0);

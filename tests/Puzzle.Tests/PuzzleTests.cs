@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Puzzle.Tests
 {
-	/// <summary>Jobs P1-P5, P7 and U2 through the host's puzzle scene.</summary>
+	/// <summary>The puzzle, its level grid, paid levels and UI helpers through the host's puzzle scene.</summary>
 	public class PuzzleTests : HostTest
 	{
 		static float Alpha(string level) { return Get<SpriteRenderer>(level).material.color.a; }

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Puzzle.Tests
 {
-	/// <summary>Job S1: the socket.io example against the local socket.io server.</summary>
+	/// <summary>The socket.io example against the local socket.io server.</summary>
 	public class SocketTests : HostTest
 	{
 		[Fact]
